@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(RCCDashboardInputs))]
+public class RCCUIDashboardDisplay:MonoBehaviour {
+
+	private RCCDashboardInputs inputs;
+	public Text RPMLabel;
+	public Text KMHLabel;
+	public Text GearLabel;
+	
+	void Start () {
+	
+		inputs=GetComponent<RCCDashboardInputs>();
+	}
+	
+	void Update () {
+	
+		RPMLabel.text=inputs.RPM.ToString("0");
+		KMHLabel.text=inputs.KMH.ToString("0");
+		// Gear 0 reads as "1" and any negative gear reads as "R".
+		GearLabel.text=(inputs.Gear>=0) ? (inputs.Gear+1).ToString("0") : "R";
+	}
+}
