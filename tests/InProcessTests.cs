@@ -1,17 +1,19 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The stored progress and settings that the jobs rest on, in this process with its own
-/// PlayerPrefs file.
+/// The stored progress and settings that the jobs rest on, and the jobs whose inputs no typed
+/// command sets, in this process with its own PlayerPrefs file.
 /// </summary>
-public class ProgressTests {
-	static ProgressTests() {
+public class InProcessTests {
+	static InProcessTests() {
 		string dir = Path.Combine(Path.GetTempPath(), "race-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Directory.SetCurrentDirectory(dir);
@@ -85,5 +87,75 @@ public class ProgressTests {
 		Assert.False(LevelsManager.NewGameFlag);
 		Assert.Equal(-1, PlayerPrefs.GetInt("SoundEnabled", 1));
 		Assert.Equal(-1, PlayerPrefs.GetInt("MusicEnabled", 1));
+	}
+
+	[Fact]
+	public void LoadingNeedleFollowsProgressThenGameOpensChosenLevel() {
+		NewStart();
+		Program.Setup();
+		LevelsManager.CurrentLevel = 2;
+		Application.LoadLevel("Loading");
+		Engine.Frame();
+		Transform arrow = GameObject.Find("Arrow").transform;
+		List<float> angles = new List<float>();
+		while(Engine.scene == "Loading") {
+			Engine.Frame();
+			angles.Add(arrow.rotation.eulerAngles.z);
+		}
+		Assert.InRange(angles[0], 18.5f, 21.5f);
+		for(int i = 1; i < angles.Count; i++) {
+			Assert.InRange(angles[i] - angles[i - 1], -30.5f, -24.5f);
+		}
+		Engine.Frame();
+		Assert.Equal("01:59", GameObject.Find("Timer").GetComponent<Text>().text);
+		Assert.NotNull(GameObject.Find("Checkpoint4"));
+		Assert.Null(GameObject.Find("Checkpoint5"));
+	}
+
+	[Fact]
+	public void DashboardShowsInputsAndReverseGear() {
+		NewStart();
+		Program.Setup();
+		LevelsManager.CurrentLevel = 0;
+		Application.LoadLevel("Game");
+		Engine.Frame();
+		RCCDashboardInputs inputs = GameObject.Find("Dashboard").GetComponent<RCCDashboardInputs>();
+		inputs.RPM = 3250.4f;
+		inputs.KMH = 87.6f;
+		inputs.Gear = 2;
+		Engine.Frame();
+		Assert.Equal("3250", GameObject.Find("RPM").GetComponent<Text>().text);
+		Assert.Equal("88", GameObject.Find("KMH").GetComponent<Text>().text);
+		Assert.Equal("3", GameObject.Find("Gear").GetComponent<Text>().text);
+		inputs.Gear = -1;
+		Engine.Frame();
+		Assert.Equal("R", GameObject.Find("Gear").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void UITweenPulsesWhileEnabledAndRestoresWhenOff() {
+		Time.timeScale = 1;
+		UITween alpha = Tween(UITween.Type.alpha);
+		UITween size = Tween(UITween.Type.size);
+		Engine.Frame();
+		alpha.Enabled = size.Enabled = true;
+		for(int i = 0; i < 10; i++) {
+			Engine.Frame();
+		}
+		Assert.Equal(0.2f, alpha.sprites[0].color.a, 3);
+		Assert.Equal(115f, size.sprites[0].rectTransform.sizeDelta.x, 3);
+		alpha.Enabled = size.Enabled = false;
+		Assert.Equal(1f, alpha.sprites[0].color.a);
+		Assert.Equal(100f, size.sprites[0].rectTransform.sizeDelta.x);
+	}
+
+	static UITween Tween(UITween.Type type) {
+		GameObject g = new GameObject("Tween", typeof(UITween), typeof(Image));
+		UITween tween = g.GetComponent<UITween>();
+		tween.type = type;
+		tween.speed = 1;
+		tween.sprites = new Image[] { g.GetComponent<Image>() };
+		tween.sprites[0].rectTransform.sizeDelta = new Vector2(100, 50);
+		return tween;
 	}
 }
