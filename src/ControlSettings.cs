@@ -21,6 +21,7 @@ public class ControlSettings {
 		}
 		set {
 			controlType = value;
+			PlayerPrefs.SetInt ("ControlTyte", (int)value);
 			// Marking loaded stops a later get from overwriting this value with the stored one.
 			loaded = true;
 		}

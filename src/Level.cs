@@ -39,7 +39,7 @@ public class Level : MonoBehaviour {
 			else {
 				// For example, 125.3 s left gives 2 minutes and 5 seconds, shown as 02:05.
 				int minutes = Mathf.FloorToInt(timer/60);
-				int seconds = Mathf.RoundToInt(timer - minutes*60);
+				int seconds = Mathf.FloorToInt(timer - minutes*60);
 				Game.Instance.timerGUI.text=minutes.ToString("D2")+":"+seconds.ToString("D2");
 			}
 		}

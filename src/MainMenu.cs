@@ -77,6 +77,10 @@ public class MainMenu : MonoBehaviour
         }
 
         ChangeControlButton(ControlSettings.ControlType);
+        soundButtonOn.SetActive(Sounds.SoundEnabled);
+        soundButtonOff.SetActive(!Sounds.SoundEnabled);
+        musicButtonOn.SetActive(Sounds.MusicEnabled);
+        musicButtonOff.SetActive(!Sounds.MusicEnabled);
         MusicPlayer.Instance.Enabled(Sounds.MusicEnabled);
         MusicPlayer.Instance.MaxVolume();
 

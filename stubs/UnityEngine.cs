@@ -248,10 +248,6 @@ namespace UnityEngine {
 			return (int)Math.Floor(f);
 		}
 
-		public static int RoundToInt(float f) {
-			return (int)Math.Round(f);
-		}
-
 		public static int Clamp(int value, int min, int max) {
 			return Math.Clamp(value, min, max);
 		}

@@ -87,6 +87,7 @@ public class InProcessTests {
 		Assert.False(LevelsManager.NewGameFlag);
 		Assert.Equal(-1, PlayerPrefs.GetInt("SoundEnabled", 1));
 		Assert.Equal(-1, PlayerPrefs.GetInt("MusicEnabled", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("ControlTyte", 1));
 	}
 
 	[Fact]

@@ -227,4 +227,25 @@ public class JobTests {
 		Assert.Contains("WinGUI", screens[10]);
 		Assert.DoesNotContain("LevelEnabled006", user.Prefs);
 	}
+
+	[Fact]
+	public void ControlChoiceClickedInSettingsIsStored() {
+		User user = new User();
+		user.Play("click Settings", "click Accel");
+		Assert.Contains("ControlTyte=0", user.Prefs);
+	}
+
+	[Fact]
+	public void LevelOneTimerReads0059JustAfterTheStart() {
+		Assert.Contains("Timer \"00:59\" 14pt", new User().Play(ToRace)[3]);
+	}
+
+	[Fact]
+	public void SoundAndMusicOffAreShownInTheSettingsAtStart() {
+		string[] screen = new User("SoundEnabled=-1\nMusicEnabled=-1\n").Play("click Settings")[1];
+		Assert.Contains("SoundOff", screen);
+		Assert.Contains("MusicOff", screen);
+		Assert.DoesNotContain("SoundOn", screen);
+		Assert.DoesNotContain("MusicOn", screen);
+	}
 }
