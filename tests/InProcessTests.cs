@@ -114,6 +114,20 @@ public class InProcessTests {
 	}
 
 	[Fact]
+	public void GarageScrollsTheChosenLevelToTheMiddle() {
+		NewStart();
+		Program.Setup();
+		LevelsManager.SetLevelAccess(0, true);
+		LevelsManager.SetLevelAccess(1, true);
+		Application.LoadLevel("Garage");
+		Engine.Frame();
+		Engine.Frame();
+		RectTransform levels = (RectTransform)GameObject.Find("Levels").transform;
+		RectTransform chosen = (RectTransform)GameObject.Find("Level2").transform;
+		Assert.Equal(levels.sizeDelta.x / 2, levels.anchoredPosition.x + chosen.anchoredPosition.x);
+	}
+
+	[Fact]
 	public void DashboardShowsInputsAndReverseGear() {
 		NewStart();
 		Program.Setup();
