@@ -91,6 +91,7 @@ public class UISounds : MonoBehaviour
 		if (Instance == null)
 		{
 			Instance = this;
+			Init();
 			
 			// Next scenes
 			DontDestroyOnLoad(gameObject);

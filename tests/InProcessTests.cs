@@ -128,6 +128,22 @@ public class InProcessTests {
 	}
 
 	[Fact]
+	public void UISoundsPlacedInAScenePlaysTheClick() {
+		NewStart();
+		Program.Setup();
+		typeof(UISounds).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		UISounds sounds = null;
+		Engine.scenes["Sounds"] = () => {
+			sounds = new GameObject("UISounds", typeof(UISounds), typeof(AudioSource)).GetComponent<UISounds>();
+			sounds.audioSource = sounds.GetComponent<AudioSource>();
+		};
+		Application.LoadLevel("Sounds");
+		Engine.Frame();
+		UISounds.PlayClick();
+		Assert.True(sounds.audioSource.isPlaying);
+	}
+
+	[Fact]
 	public void DashboardShowsInputsAndReverseGear() {
 		NewStart();
 		Program.Setup();
