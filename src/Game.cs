@@ -146,7 +146,7 @@ public class Game : MonoBehaviour {
 	public void Lose() {
 		if(state != GameState.Lose) {
 			state = GameState.Lose;
-			ShowAd(LoseCallbackhanler);
+			ShowAd(LoseCallbackHandler);
         }
 	}
 
@@ -207,7 +207,7 @@ public class Game : MonoBehaviour {
 	/// Whatever the result, the state ends as Lose and music returns at full volume; the Finished
 	/// branch sets None only until then.
 	/// </summary>
-	private void LoseCallbackhanler(ShowResult result) {
+	private void LoseCallbackHandler(ShowResult result) {
 	    switch (result)
 	    {
 	        case ShowResult.Finished:

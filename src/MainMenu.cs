@@ -280,7 +280,7 @@ public class MainMenu : MonoBehaviour
     public void ShowAd()
     {
         ShowOptions options = new ShowOptions();
-        options.resultCallback = WaitingCallbackhanler;
+        options.resultCallback = WaitingCallbackHandler;
 
         if (Advertisement.isReady("defaultZone"))
         {
@@ -291,7 +291,7 @@ public class MainMenu : MonoBehaviour
     /// <summary>
     /// Music is always resumed whatever the advert result.
     /// </summary>
-    void WaitingCallbackhanler(ShowResult result)
+    void WaitingCallbackHandler(ShowResult result)
     {
         switch (result)
         {
